@@ -6,7 +6,7 @@ using System.Net.Security;
 using System.Net.Sockets;
 using System.Text;
 
-var users = File.ReadAllLines(Environment.GetEnvironmentVariable("NTLM_USER_FILE")!).Select(l => l.Split(':'));
+var users = File.ReadAllLines(Environment.GetEnvironmentVariable("NTLM_USER_FILE")!).Select(l => l.Split(':')).ToArray();
 var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 1434));
 new Thread(() =>
 {
