@@ -11,8 +11,8 @@ namespace practice3
         }
 
         /// <summary>
-        /// A new handler is created on every click and never closed or disposed, so each successful
-        /// click leaves one more connection open.
+        /// A new handler is created on every click and disposed once its message is shown, so no
+        /// click leaves a connection open.
         /// </summary>
         private void connect_Click(object sender, EventArgs e)
         {
@@ -38,6 +38,7 @@ namespace practice3
             // text.
             connHandle.openOurConn(ref connMessage);
             connectMessage.Text = connMessage;
+            connHandle.Dispose();
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
 using System.Windows.Forms;
 using galdeRia;
 using Xunit;
@@ -15,14 +17,26 @@ namespace practice3.Tests
         private static readonly string[] login = File.ReadAllLines(Environment.GetEnvironmentVariable("NTLM_USER_FILE"))[0].Split(':');
 
         [Fact]
-        public void ConnectButtonShowsConnectionMade()
+        public void ConnectButtonShowsConnectionMadeAndLeavesNoConnectionOpen()
         {
+            int before = ServerConnections();
             using (var form = new Form1())
             {
                 form.Show();
-                ((Button)form.Controls["connect"]).PerformClick();
-                Assert.Equal(Made, form.Controls["connectMessage"].Text);
+                for (int click = 0; click < 3; click++)
+                {
+                    ((Button)form.Controls["connect"]).PerformClick();
+                    Assert.Equal(Made, form.Controls["connectMessage"].Text);
+                }
             }
+            // Closed connections go back to the client's pool, so three clicks take at most one more.
+            Assert.InRange(ServerConnections(), before, before + 1);
+        }
+
+        private static int ServerConnections()
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == 1433 && c.State == TcpState.Established);
         }
 
         [Fact]
