@@ -49,7 +49,7 @@ void Serve(TcpClient client)
             byte[]? answer;
             while ((answer = auth.GetOutgoingBlob(blob, out status)) != null && status == NegotiateAuthenticationStatusCode.ContinueNeeded)
             {
-                Send(stream, [0xED, (byte)answer.Length, (byte)(answer.Length >> 8), .. answer]);
+                Send(stream, Token(0xED, answer));
                 blob = Read(stream)!;
             }
             signedIn = status == NegotiateAuthenticationStatusCode.Completed;
