@@ -33,12 +33,6 @@ namespace practice3.Tests
             Assert.InRange(ServerConnections(), before, before + 1);
         }
 
-        private static int ServerConnections()
-        {
-            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
-                .Count(c => c.RemoteEndPoint.Port == 1433 && c.State == TcpState.Established);
-        }
-
         [Fact]
         public void SqlLoginOpensOnlyWithRightPasswordAndCatalog()
         {
@@ -76,6 +70,13 @@ namespace practice3.Tests
             bool opened = handler.openOurConn(ref message);
             Assert.Equal(message == Made, opened);
             return message;
+        }
+
+        // The connections open from this machine to the stand-in's port.
+        private static int ServerConnections()
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == 1433 && c.State == TcpState.Established);
         }
     }
 }
