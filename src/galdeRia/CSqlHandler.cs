@@ -86,7 +86,7 @@ namespace galdeRia
         /// </summary>
         public bool openOurConn(ref string connMsg) 
         {
-            System.Object blnRetVal = null;
+            bool blnRetVal;
             string connectStr = null;
 
             blnRetVal = false;
@@ -143,7 +143,7 @@ namespace galdeRia
                 {
                 }
             }
-            return ((bool)blnRetVal);
+            return (blnRetVal);
         }
 
         public bool closeLytecConn(ref string connMsg)
